@@ -11,6 +11,7 @@ using System.Transactions;
 using DAL.Workflow.ExtensionMethods;
 using DAL.Workflow.Models;
 using DALTATO.Dapper;
+using DALTATO.Exceptions;
 using Dapper;
 namespace DAL.Workflow.Repositories
 {
@@ -611,6 +612,49 @@ namespace DAL.Workflow.Repositories
                 }
             }
             return count;
+        }
+
+        /// <summary>
+        /// Runs the three flows in turn, each starting from the caller's requestId. When one throws,
+        /// the CustomException names the request that was being handled.
+        /// </summary>
+        public void SyncWithPayRoll(string connectionString, string payrollConnectionString, PayrollSyncRequestMainType mainType, long requestId = 0)
+        {
+            var handledRequestId = requestId;
+            try
+            {
+                SaveMonthlyEffectsRequest(connectionString, payrollConnectionString, (byte)mainType, ref handledRequestId);
+                handledRequestId = requestId;
+                SaveTimeSheetRequest(connectionString, payrollConnectionString, (byte)mainType, ref handledRequestId);
+                handledRequestId = requestId;
+                SaveTransferRequest(connectionString, payrollConnectionString, (byte)mainType, ref handledRequestId);
+            }
+            catch (Exception ex)
+            {
+                throw new CustomException($"Payroll sync failed at request {handledRequestId}: {ex.Message}");
+            }
+        }
+
+        private static void UpdateMasterRequestIsSync(string connectionString, long masterRequestCode)
+        {
+            using var db = new SqlConnection(connectionString);
+            db.Execute("UPDATE WF_MasterRequests SET IsSynced=1 WHERE MasterRequestCode=@MasterRequestCode", new { MasterRequestCode = masterRequestCode });
+        }
+
+        /// <summary>Adds the column WebLinkSerial to Promotions unless the table has it.</summary>
+        private static void AddWebLinkSerialToPromotions(IDbConnection db)
+        {
+            using (var reader = db.ExecuteReader("SELECT * FROM Promotions WHERE 1=0"))
+            {
+                for (int i = 0; i < reader.FieldCount; i++)
+                    if (string.Equals(reader.GetName(i), "WebLinkSerial", StringComparison.OrdinalIgnoreCase))
+                        return;
+            }
+            db.Execute("ALTER TABLE Promotions ADD WebLinkSerial DECIMAL(18,0) NULL");
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

@@ -7,9 +7,18 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace Migrations.Workflow.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(DAL.Workflow.ApplicationContext.WorkflowContext))]
-    [Migration("20250303105632_AddIsDraftToDecision")]
     public partial class AddIsDraftToDecision : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.AddColumn<bool>(name: "IsDraft", table: "Decisions", nullable: false, defaultValue: false);
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.DropColumn(name: "IsDraft", table: "Decisions");
+        }
     }
 }

@@ -8,5 +8,13 @@ namespace Migrations.Workflow.Migrations
     [Migration("20230403101722_UpdateSecurityUserSetMobileLangNull")]
     public partial class UpdateSecurityUserSetMobileLangNull : Migration
     {
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.Sql("UPDATE SecurityUsers SET MobileLang = NULL");
+        }
+
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -1,0 +1,10 @@
+using System;
+
+namespace Models.Workflow.General
+{
+    public class CreateModifyDto
+    {
+        public int CreatedBy { get; set; }
+        public DateTime CreationDate { get; set; }
+    }
+}

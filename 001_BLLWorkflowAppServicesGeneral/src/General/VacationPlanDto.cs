@@ -1,0 +1,11 @@
+namespace Models.Workflow.General
+{
+    public class VacationPlanDto
+    {
+        public int EmployeeCode { get; set; }
+        public string EmployeeName { get; set; }
+        public int Year { get; set; }
+        public int Month { get; set; }
+        public int PlannedDays { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using DAL.Workflow.Entities;
+using System.Linq;
+
+namespace DAL.Workflow.Repository.Interfaces
+{
+    public interface IReplacementOrganizationStructureRepo
+    {
+        IQueryable<ReplacementOrganizationStructure> GetAll();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Models.Workflow
+{
+    public enum Languages
+    {
+        Arabic = 1,
+        English = 2
+    }
+}
