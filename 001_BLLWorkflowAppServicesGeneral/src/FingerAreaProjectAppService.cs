@@ -137,12 +137,10 @@ namespace BLL.Workflow.AppServices.General
                 string costCenterColValue = worksheet.Cells[row, 3].Text;
                 string projectCodeColValue = worksheet.Cells[row, 4].Text;
 
-                // The name cells go into the opposite properties here (column 1 into ArabicName,
-                // column 2 into Name). Keep this in step with the template layout when editing.
                 var model = new FingerAreaProjectFAPDto
                 {
-                    ArabicName = nameColValue,
-                    Name = arabicNameColValue,                  
+                    Name = nameColValue,
+                    ArabicName = arabicNameColValue,
                     ProjectCode = projectCodeColValue,
                     CostCenterCode = costCenterColValue,
                     Audit = new CreateModifyDto
