@@ -1,11 +1,9 @@
+using DAL.Workflow.Models;
+
 namespace Models.Workflow.General
 {
-    public class VacationPlanDto
+    /// <summary>An employee's plan for one month, with the employee's name.</summary>
+    public class VacationPlanDto : VacationPlanModel
     {
-        public int EmployeeCode { get; set; }
-        public string EmployeeName { get; set; }
-        public int Year { get; set; }
-        public int Month { get; set; }
-        public int PlannedDays { get; set; }
     }
 }
