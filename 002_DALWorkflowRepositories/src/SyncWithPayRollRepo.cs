@@ -547,10 +547,10 @@ namespace DAL.Workflow.Repositories
                             continue;
                         transaction.Complete();
                     }
-                    // Runs only after Complete. Each request that was not saved reached continue
-                    // first.
-                    UpdateMasterRequestIsSync(connectionString, transferRequest.MasterRequestCode);
                 }
+                // Runs only after the completed scope has closed. Each request that was not saved
+                // reached continue first.
+                UpdateMasterRequestIsSync(connectionString, transferRequest.MasterRequestCode);
             }
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for SQL Server's System.Data.SqlClient: a SqlConnection over a SQLite file
 // (connection string "Data Source=<file>"). Its commands rewrite the T-SQL forms that the
 // project's SQL uses and SQLite lacks. It does not take part in System.Transactions: each
-// statement commits on its own.
+// statement commits on its own. Open reads the ambient transaction as SQL Server's does to enlist,
+// so opening a connection inside a completed TransactionScope fails the same way.
 using System;
 using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
@@ -12,6 +13,12 @@ namespace System.Data.SqlClient
     {
         public SqlConnection(string connectionString) : base(connectionString)
         {
+        }
+
+        public override void Open()
+        {
+            _ = System.Transactions.Transaction.Current;
+            base.Open();
         }
 
         public override SqliteCommand CreateCommand() => new SqlCommand { Connection = this };
