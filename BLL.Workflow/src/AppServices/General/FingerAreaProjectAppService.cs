@@ -246,13 +246,13 @@ namespace BLL.Workflow.AppServices.General
                         CreationDate = actionDate
                     }
                 };
-                IsValidatDataProjectUnitFile(model, projectCode);
+                ValidateProjectUnitData(model, projectCode);
                 excelDataList.Add(model);
             }
             return true;
         }
 
-        private void IsValidatDataProjectUnitFile(FingerAreaUnitFAPDto excelData, string projectCode)
+        private void ValidateProjectUnitData(FingerAreaUnitFAPDto excelData, string projectCode)
         {
             if (string.IsNullOrEmpty(excelData.UnitNumber))
                 throw new CustomException(Resource.WorkflowCommonRes.UnitNumberRequired);
