@@ -137,37 +137,37 @@ namespace DAL.Workflow.Repositories
             if ( requestId > 0)
                 sb.AppendLine(string.Format(" and WF_MasterRequests.MasterRequestCode={0} ", requestId));
          
-            var monthlyEffectsrequests = DapperDataLayer.Query<MonthlyEffectsRequestModel>(connectionString, sb.ToString()
+            var timeSheetRequests = DapperDataLayer.Query<MonthlyEffectsRequestModel>(connectionString, sb.ToString()
                 , null).ToList();
-            if (monthlyEffectsrequests.Count() == 0)
+            if (timeSheetRequests.Count() == 0)
                 return;
             
             var isWebTransaction = GetIsWebTransaction(connectionString);
             var startDayPeriod = GetStartDay(payrollConnectionString);
           
-            foreach (var monthlyEffectsrequest in monthlyEffectsrequests  )
+            foreach (var timeSheetRequest in timeSheetRequests  )
             {
-                requestId = monthlyEffectsrequest.MasterRequestCode; 
+                requestId = timeSheetRequest.MasterRequestCode; 
                 // Here the connection is opened inside the scope for each request, so every
                 // command enlists in that request's transaction.
                 using (var transaction = new TransactionScope(TransactionScopeOption.Required))
                 using (var db = new SqlConnection(payrollConnectionString))
                 {
-                    monthlyEffectsrequest.MDT = DateTime.Now;
-                    PrepareTransactionPeriod(monthlyEffectsrequest, db, startDayPeriod);
-                    var trans = PrepareMonthlyEffectTransactions(monthlyEffectsrequest, (int)RequestType.TimeSheet);
+                    timeSheetRequest.MDT = DateTime.Now;
+                    PrepareTransactionPeriod(timeSheetRequest, db, startDayPeriod);
+                    var trans = PrepareMonthlyEffectTransactions(timeSheetRequest, (int)RequestType.TimeSheet);
                     var result = false;
-                    if (monthlyEffectsrequest.IsFixedType)
-                        result = SaveFixedTransaction(db, monthlyEffectsrequest, trans);
+                    if (timeSheetRequest.IsFixedType)
+                        result = SaveFixedTransaction(db, timeSheetRequest, trans);
                     else
-                         result = SaveVariableTransaction(db, monthlyEffectsrequest, trans, isWebTransaction);
+                         result = SaveVariableTransaction(db, timeSheetRequest, trans, isWebTransaction);
                     // A false result skips Complete and the synced flag. The request is rolled
                     // back and stays pending.
                     if (!result)
                         continue;
                     transaction.Complete();
                 }
-                    UpdateMasterRequestIsSync( connectionString,monthlyEffectsrequest.MasterRequestCode);
+                    UpdateMasterRequestIsSync( connectionString,timeSheetRequest.MasterRequestCode);
             }
         }
         /// <summary>
@@ -180,8 +180,8 @@ namespace DAL.Workflow.Repositories
             var isWebTransaction = true;
             try
             {
-                var sqlBuilder = @" Select ConfigValue from ConfigParameter where configkey='" + Convert.ToString(ConfigParametersKeys.SyncUsedWebTransaction) + "'";
-                isWebTransaction = Convert.ToBoolean(DapperDataLayer.Query<string>(connectionString, sqlBuilder.ToString() , null).FirstOrDefault());
+                var sql = @" Select ConfigValue from ConfigParameter where configkey='" + Convert.ToString(ConfigParametersKeys.SyncUsedWebTransaction) + "'";
+                isWebTransaction = Convert.ToBoolean(DapperDataLayer.Query<string>(connectionString, sql, null).FirstOrDefault());
             }
             catch (Exception)
             {
@@ -383,8 +383,8 @@ namespace DAL.Workflow.Repositories
 
         private static int GetStartDay(string connectionString)
         {
-            var startDayPeriod = $@"SELECT ParameterValue  from MainParameters where ParameterName='Start Period Transaction'";
-            return DapperDataLayer.Query<int>(connectionString, startDayPeriod.ToString(), null).FirstOrDefault();
+            var startDaySql = $@"SELECT ParameterValue  from MainParameters where ParameterName='Start Period Transaction'";
+            return DapperDataLayer.Query<int>(connectionString, startDaySql, null).FirstOrDefault();
 
         }
         /// <summary>
@@ -466,7 +466,7 @@ namespace DAL.Workflow.Repositories
  
             // Setting for the organisation structure mode. If the row is missing, this reads as 0.
             var organizationStructureConfig = " Select ConfigValue from ConfigParameter where configkey='"+ Convert.ToString(ConfigParametersKeys.AddOrganizationStructureFrom) + "'";
-            var organizationStructureLevel = DapperDataLayer.Query<int>(connectionString, organizationStructureConfig.ToString(), null).FirstOrDefault();
+            var organizationStructureLevel = DapperDataLayer.Query<int>(connectionString, organizationStructureConfig, null).FirstOrDefault();
             foreach (var transferRequest in transferRequests)
             {
                 requestId = transferRequest.MasterRequestCode;
@@ -474,7 +474,7 @@ namespace DAL.Workflow.Repositories
                 // Replacement managers are read from the workflow database before the payroll
                 // scope opens.
                 string sqlReplacementOrganizationStructure = string.Format(" Select * from WF_ReplacementOrganizationStructures where RequestCode={0}", requestId);
-                var replacementOrganizationLst = DapperDataLayer.Query<ReplacementOrganizationStructureModel>(connectionString, sqlReplacementOrganizationStructure.ToString(), null).ToList();
+                var replacementOrganizationLst = DapperDataLayer.Query<ReplacementOrganizationStructureModel>(connectionString, sqlReplacementOrganizationStructure, null).ToList();
                 using (var transaction = new TransactionScope(TransactionScopeOption.Required))
                 {
                     using (var db = new SqlConnection(payrollConnectionString))
@@ -500,19 +500,19 @@ namespace DAL.Workflow.Repositories
                             // WebLinkSerial is the request type as two digits followed by the
                             // request code. A type of 5 and request 123 give "05123", stored as
                             // 5123.
-                            var newSerial = Convert.ToDecimal(((byte)RequestType.TransferRequest).ToString("00") + transferRequest.MasterRequestCode.ToString() );
+                            var webLinkSerial = Convert.ToDecimal(((byte)RequestType.TransferRequest).ToString("00") + transferRequest.MasterRequestCode.ToString() );
 
-                            var sqlFixedTransactions = new StringBuilder();
-                            sqlFixedTransactions.AppendLine("  INSERT INTO dbo.Promotions  (Serial,EmployeeCode,PromotionDate,OldSection,OldPosition,NewSection,NewPosition,");
-                            sqlFixedTransactions.AppendLine("  Closed,PromotionDateHijri,MDT,OldCostCenter,OldGeneralTypeCode,NewCostCenter,NewGeneralTypeCode,");
-                            sqlFixedTransactions.AppendLine("  NewLocation,OldLocation,NewLevel,OldLevel,PromotionReasonCode,WebLinkSerial )  ");
+                            var promotionInsertSql = new StringBuilder();
+                            promotionInsertSql.AppendLine("  INSERT INTO dbo.Promotions  (Serial,EmployeeCode,PromotionDate,OldSection,OldPosition,NewSection,NewPosition,");
+                            promotionInsertSql.AppendLine("  Closed,PromotionDateHijri,MDT,OldCostCenter,OldGeneralTypeCode,NewCostCenter,NewGeneralTypeCode,");
+                            promotionInsertSql.AppendLine("  NewLocation,OldLocation,NewLevel,OldLevel,PromotionReasonCode,WebLinkSerial )  ");
                             // The row serial is MAX+1 read just above in the same transaction.
                             // TransferType is stored as the promotion reason.
-                            sqlFixedTransactions.AppendLine(string.Format(" VALUES({0},@EmployeeCode,@RequestDate,@OldSectionCode,@OldPositionCode,@NewSectionCode,@NewPositionCode",
+                            promotionInsertSql.AppendLine(string.Format(" VALUES({0},@EmployeeCode,@RequestDate,@OldSectionCode,@OldPositionCode,@NewSectionCode,@NewPositionCode",
                              nextSerial));
-                            sqlFixedTransactions.AppendLine(" , 0,@RequestDateHijri,GETDATE(),@CostCenter,@OldGeneralTypeCode,@NewCostCenter,@NewGeneralTypeCode ,        ");
-                            sqlFixedTransactions.AppendLine(string.Format(" @NewLocationCode,@OldLocationCode,@NewLevelCode,@OldLevelCode,@TransferType,{0} )",newSerial));
-                            result = db.Execute(sqlFixedTransactions.ToString(), transferRequest);
+                            promotionInsertSql.AppendLine(" , 0,@RequestDateHijri,GETDATE(),@CostCenter,@OldGeneralTypeCode,@NewCostCenter,@NewGeneralTypeCode ,        ");
+                            promotionInsertSql.AppendLine(string.Format(" @NewLocationCode,@OldLocationCode,@NewLevelCode,@OldLevelCode,@TransferType,{0} )",webLinkSerial));
+                            result = db.Execute(promotionInsertSql.ToString(), transferRequest);
                             // Outside Location mode, Org4 to Org9 are filled by walking up the
                             // parent chain from the new division. The walk stops at the first
                             // level with no parent, and the higher levels keep the values already
@@ -533,15 +533,15 @@ namespace DAL.Workflow.Repositories
                             }
                             // All six Org codes are written as they stand in the model, including
                             // the ones the walk did not fill.
-                            var sqlFixedTransactions2 = new StringBuilder();
-                            sqlFixedTransactions2.AppendLine("  Update Employees set   DivisionCode=@NewDivisionCode,DepartmentCode=@NewDepartmentCode,SectionCode=@NewSectionCode, ");
-                            sqlFixedTransactions2.AppendLine("  PositionCode=@NewPositionCode,MDT=GETDATE(),CostCenter=@NewCostCenter,GeneralTypeCode=@NewGeneralTypeCode,");
-                            sqlFixedTransactions2.AppendLine(" Org4Code=@Org4Code,Org5Code=@Org5Code,Org6Code=@Org6Code,Org7Code=@Org7Code,Org8Code=@Org8Code,Org9Code=@Org9Code,");
-                            sqlFixedTransactions2.AppendLine("  LocationCode=@NewLocationCode,LevelCode=@NewLevelCode where EmployeeCode=@EmployeeCode");
+                            var employeeUpdateSql = new StringBuilder();
+                            employeeUpdateSql.AppendLine("  Update Employees set   DivisionCode=@NewDivisionCode,DepartmentCode=@NewDepartmentCode,SectionCode=@NewSectionCode, ");
+                            employeeUpdateSql.AppendLine("  PositionCode=@NewPositionCode,MDT=GETDATE(),CostCenter=@NewCostCenter,GeneralTypeCode=@NewGeneralTypeCode,");
+                            employeeUpdateSql.AppendLine(" Org4Code=@Org4Code,Org5Code=@Org5Code,Org6Code=@Org6Code,Org7Code=@Org7Code,Org8Code=@Org8Code,Org9Code=@Org9Code,");
+                            employeeUpdateSql.AppendLine("  LocationCode=@NewLocationCode,LevelCode=@NewLevelCode where EmployeeCode=@EmployeeCode");
                             // result adds up the rows touched by the insert, the employee update
                             // and the manager updates. Any of them being non-zero allows Complete.
-                            result = result+ db.Execute(sqlFixedTransactions2.ToString(), transferRequest);
-                            result = result+ UpdateorganizationStructure(replacementOrganizationLst, organizationStructureLevel, db);
+                            result = result+ db.Execute(employeeUpdateSql.ToString(), transferRequest);
+                            result = result+ UpdateOrganizationStructure(replacementOrganizationLst, organizationStructureLevel, db);
                         }
                         if (result == 0)
                             continue;
@@ -558,56 +558,56 @@ namespace DAL.Workflow.Repositories
         /// Sets the replacement employee as manager of each listed unit and returns the number of
         /// rows changed. An empty list or an unknown type code adds nothing.
         /// </summary>
-        private static int UpdateorganizationStructure(List<ReplacementOrganizationStructureModel> replacementOrganizationLst, int organizationStructureLevel, IDbConnection db)
+        private static int UpdateOrganizationStructure(List<ReplacementOrganizationStructureModel> replacementOrganizationLst, int organizationStructureLevel, IDbConnection db)
         {
             int count = 0;
             if (replacementOrganizationLst.Count > 0)
             {
                 foreach (var organizationStructure in replacementOrganizationLst)
                 {
-                    string sqlAddProcedure = null;
+                    string updateManagerSql = null;
                     var replacementEmployeeCode =organizationStructure.ReplacementEmployeeCode;
 
                     switch (organizationStructure.OrganizationStructureTypeCode)
                     {
                         case (byte)OrganizationStructureTypes.Section:
-                            sqlAddProcedure = "UPDATE Sections SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE SectionCode = @Code";
+                            updateManagerSql = "UPDATE Sections SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE SectionCode = @Code";
                             break;
                         case (byte)OrganizationStructureTypes.Department:
-                            sqlAddProcedure = "UPDATE Departments SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE DepartmentCode = @Code";
+                            updateManagerSql = "UPDATE Departments SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE DepartmentCode = @Code";
                             break;
                         case (byte)OrganizationStructureTypes.Division:
-                            sqlAddProcedure = "UPDATE Divisions SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE DivisionCode = @Code";
+                            updateManagerSql = "UPDATE Divisions SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE DivisionCode = @Code";
                             break;
                         case (byte)OrganizationStructureTypes.Org4:
                             // In Location mode, the Org4 slot names a location, so the Location
                             // table is updated in place of Org4.
                             if (organizationStructureLevel == (byte)OrganizationStructureTypes.Location)
-                                sqlAddProcedure = "UPDATE Location SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE LocationCode = @Code";
+                                updateManagerSql = "UPDATE Location SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE LocationCode = @Code";
                             else if (organizationStructureLevel != (byte)OrganizationStructureTypes.Location)
                             {
-                                sqlAddProcedure = "UPDATE Org4 SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE Org4Code = @Code";
+                                updateManagerSql = "UPDATE Org4 SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE Org4Code = @Code";
                             }
                             break;
                         case (byte)OrganizationStructureTypes.Org5:
-                            sqlAddProcedure = "UPDATE Org5 SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE Org5Code = @Code";
+                            updateManagerSql = "UPDATE Org5 SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE Org5Code = @Code";
                             break;
                         case (byte)OrganizationStructureTypes.Org6:
-                            sqlAddProcedure = "UPDATE Org6 SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE Org6Code = @Code";
+                            updateManagerSql = "UPDATE Org6 SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE Org6Code = @Code";
                             break;
                         case (byte)OrganizationStructureTypes.Org7:
-                            sqlAddProcedure = "UPDATE Org7 SET ManagerCode = @ManagerCode WHERE Org7Code = @Code";
+                            updateManagerSql = "UPDATE Org7 SET ManagerCode = @ManagerCode WHERE Org7Code = @Code";
                             break;
                         case (byte)OrganizationStructureTypes.Org8:
-                           sqlAddProcedure = "UPDATE Org8 SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE Org8Code = @Code";
+                           updateManagerSql = "UPDATE Org8 SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE Org8Code = @Code";
                             break;
                         case (byte)OrganizationStructureTypes.Org9:
-                            sqlAddProcedure = "UPDATE Org9 SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE Org9Code = @Code";
+                            updateManagerSql = "UPDATE Org9 SET MDT=GETDATE(),ManagerCode = @ManagerCode WHERE Org9Code = @Code";
                             break;
                     }
                     // Types with no matching case leave the statement null and are skipped.
-                    if (!String.IsNullOrEmpty(sqlAddProcedure))
-                        count=count+ db.Execute(sqlAddProcedure, new { ManagerCode = replacementEmployeeCode, Code = organizationStructure.OrganizationStructureCode });
+                    if (!String.IsNullOrEmpty(updateManagerSql))
+                        count=count+ db.Execute(updateManagerSql, new { ManagerCode = replacementEmployeeCode, Code = organizationStructure.OrganizationStructureCode });
 
                 }
             }
